@@ -45,9 +45,10 @@ public class TileSet : MonoBehaviour
         return true;
     }
 
-    private bool isFitHere()
+    // The board cells under its squares, their world positions rounded.
+    private Vector2[] Cells()
     {
-        return transform.Cast<Transform>().All(child => isFree(GridManager.roundVec2(child.position)));
+        return transform.Cast<Transform>().Select(child => GridManager.roundVec2(child.position)).ToArray();
     }
 
     private void UpdateAble()
@@ -70,14 +71,12 @@ public class TileSet : MonoBehaviour
             return;
 
         ClearPreview();
-        if (!isFitHere())
+        Vector2[] cells = Cells();
+        if (!cells.All(isFree))
             return;
 
-        foreach (Transform child in transform)
-        {
-            Vector2 pos = GridManager.roundVec2(child.position);
+        foreach (Vector2 pos in cells)
             GridManager.DrawGhost((int)pos.x, (int)pos.y, mySpr);
-        }
         GameManager.Ins.CheckFullWithGhost(mySpr);
     }
 
@@ -87,7 +86,8 @@ public class TileSet : MonoBehaviour
     public void Set()
     {
         ClearPreview();
-        if (!isFitHere())
+        Vector2[] cells = Cells();
+        if (!cells.All(isFree))
         {
             transform.SetParent(mySlot, false);
             transform.localPosition = Vector3.zero;
@@ -97,11 +97,8 @@ public class TileSet : MonoBehaviour
             return;
         }
 
-        foreach (Transform child in transform)
-        {
-            Vector2 pos = GridManager.roundVec2(child.position);
+        foreach (Vector2 pos in cells)
             GridManager.Tiles[(int)pos.x, (int)pos.y].SetTile(mySpr);
-        }
         ClearSeft();
         GameManager.Ins.SetTile();
         GameManager.Ins.SpawnNext();
