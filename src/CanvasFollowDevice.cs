@@ -9,9 +9,9 @@ public class CanvasFollowDevice : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        CanvasScaler canvasScaler = GetComponent<CanvasScaler>(); ;
+        CanvasScaler canvasScaler = GetComponent<CanvasScaler>();
         // Height over width; a 1920x1080 portrait screen gives 1.78.
-        float aspectRatio = (float)Screen.height / (float)Screen.width;
+        float aspectRatio = (float)Screen.height / Screen.width;
         Debug.Log("Aspect = " + aspectRatio);
 
         // At exactly 1.5 the canvas matches width, yet the camera still uses 8.56.
@@ -31,7 +31,7 @@ public class CanvasFollowDevice : MonoBehaviour
     [ContextMenu("Fix cam zide follow screen")]
     private void FixCamSizeFollowScreen()
     {
-        float aspectRatio = (float)Screen.height / (float)Screen.width;
+        float aspectRatio = (float)Screen.height / Screen.width;
         // Visible width is 2 × size ÷ ratio, so taller screens need a larger size.
         if (aspectRatio > 1.8f)
         {
