@@ -324,7 +324,7 @@ public class GameManager : MonoBehaviour
         AudioAssistant.Shot("start");
         AudioAssistant.main.PlayMusic("Field");
 
-        ScorePanel.localScale = new Vector3(1, 1, 1);
+        ScorePanel.localScale = Vector3.one;
     }
 
     private void OpenGameOverScreen()

@@ -39,21 +39,21 @@ public class ScoreBestCounter : MonoBehaviour
         {
             for (int i = 0; i < score.Length; i++)
             {
-                transform.GetChild(i).GetComponent<Image>().color = new Color(1, 1, 1, 1);
+                transform.GetChild(i).GetComponent<Image>().color = Color.white;
                 // Each digit character 0–9 indexes numberSpr.
                 transform.GetChild(i).GetComponent<Image>().sprite = GameManager.Ins.GetNumberspr(int.Parse(score[i].ToString()));
             }
 
             for (int i = score.Length; i < transform.childCount; i++)
             {
-                transform.GetChild(i).GetComponent<Image>().color = new Color(0, 0, 0, 0);
+                transform.GetChild(i).GetComponent<Image>().color = Color.clear;
             }
         }
         else
         {
             for (int i = 0; i < transform.childCount; i++)
             {
-                transform.GetChild(i).GetComponent<Image>().color = new Color(1, 1, 1, 1);
+                transform.GetChild(i).GetComponent<Image>().color = Color.white;
                 transform.GetChild(i).GetComponent<Image>().sprite = GameManager.Ins.GetNumberspr(int.Parse(score[i].ToString()));
             }
         }

@@ -38,6 +38,7 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a = 1) => (this.r, this.g, this.b, this.a) = (r, g, b, a);
         public static Color white => new Color(1, 1, 1);
+        public static Color clear => new Color(0, 0, 0, 0);
     }
 
     public static class Mathf
